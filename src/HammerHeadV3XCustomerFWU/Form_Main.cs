@@ -15,6 +15,7 @@ namespace HammerHeadV3XCustomerFWU
 {
     public partial class Form_Main : Form
     {
+        MelriZa.Info Info { get { return Common.Info; } }
         DeviceListener devListener = new DeviceListener();
         IntPtr mDevHandle = IntPtr.Zero;
 

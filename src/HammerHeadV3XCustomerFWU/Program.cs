@@ -11,6 +11,10 @@ namespace HammerHeadV3XCustomerFWU
         {
             // Created first because later code reads Info, including product_name.
             MelriZa.Common.Info = new MelriZa.Info();
+            if (!CheckFirstInstance())
+            {
+                return;
+            }
             // Only the first argument is logged. The guard avoids indexing an empty array.
             if (args.Length != 0)
             {
