@@ -25,6 +25,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 #include <unistd.h>
 
 #define DEV_VID 0x1532
@@ -132,9 +133,11 @@ static void dev_put(unsigned char *buf, const int ver[3])
     for (int i = 0; i < 3; i++) buf[i] = (unsigned char)ver[i];
 }
 
+/* Sleeps on when a signal (Mono's garbage collector sends some) cuts the sleep short. */
 static void dev_sleep_ms(int ms)
 {
-    if (ms > 0) usleep((useconds_t)ms * 1000);
+    struct timespec left = { ms / 1000, (long)(ms % 1000) * 1000000L };
+    while (ms > 0 && nanosleep(&left, &left) != 0) { }
 }
 
 /* One flashing pass: progress 0 to 100 in steps of 10, flash_ms apart; 0 and 100 are held

@@ -5,6 +5,7 @@
  * VID_xxxx&PID_xxxx) to every registered window, as Mono's own PostMessage does: an X11
  * ClientMessage of type "_SWF_PostMessageAtom" carrying {hwnd, msg, wParam, lParam}. */
 #include <pthread.h>
+#include <sys/mman.h>
 #include <X11/Xlib.h>
 #include "device.h"
 
@@ -20,8 +21,10 @@ static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static Window windows[256];
 static int nwindows, watching;
 static int last_present, last_pid;
-/* A posted message is read later, so its DEV_BROADCAST_DEVICEINTERFACE must outlive the post. */
-static unsigned char broadcasts[RING][NAME_OFFSET + 2 * NAME_CHARS];
+/* A posted message is read later, so its DEV_BROADCAST_DEVICEINTERFACE must outlive the post;
+ * and X carries only 32 bits of each data item, so they lie in the lowest 2 GB. */
+typedef unsigned char broadcast_t[NAME_OFFSET + 2 * NAME_CHARS];
+static broadcast_t *broadcasts;
 static int next_broadcast;
 
 static int ignore_errors(Display *display, XErrorEvent *error) { (void)display; (void)error; return 0; }
@@ -32,7 +35,7 @@ static void post(Display *display, Atom atom, long event, int pid)
     unsigned char *b = broadcasts[next_broadcast++ % RING];
     int n = snprintf(name, sizeof name, "\\\\?\\HID#VID_%04X&PID_%04X#stand-in", DEV_VID, pid);
     uint32_t header[3] = { (uint32_t)(NAME_OFFSET + 2 * (n + 1)), DBT_DEVTYP_DEVICEINTERFACE, 0 };
-    memset(b, 0, sizeof broadcasts[0]);
+    memset(b, 0, sizeof(broadcast_t));
     memcpy(b, header, sizeof header);
     for (int i = 0; i < n; i++) b[NAME_OFFSET + 2 * i] = (unsigned char)name[i];
     for (int i = 0; i < nwindows; i++) {
@@ -56,7 +59,8 @@ static void *watch(void *arg)
     device_t d;
     (void)arg;
     Display *display = XOpenDisplay(NULL);
-    if (!display) return NULL;
+    broadcasts = mmap(NULL, RING * sizeof(broadcast_t), PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_32BIT, -1, 0);
+    if (!display || broadcasts == MAP_FAILED) return NULL;
     XSetErrorHandler(ignore_errors);
     Atom atom = XInternAtom(display, "_SWF_PostMessageAtom", False);
     for (;;) {
