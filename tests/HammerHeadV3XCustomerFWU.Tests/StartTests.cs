@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -10,27 +11,58 @@ namespace HammerHeadV3XCustomerFWU.Tests
 {
     public class StartTests
     {
+        static readonly MethodInfo Main = typeof(Form_Main).Assembly.GetType("HammerHeadV3XCustomerFWU.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+
         [Fact]
-        public void MainReadsCFUResourcesUnpacksTheImagesAndShowsTheUpdater()
+        public void MainReadsCFUResourcesUnpacksTheImagesAndShowsTheUpdaterOnce()
         {
             Ui.Device("present=0");
-            MethodInfo main = typeof(Form_Main).Assembly.GetType("HammerHeadV3XCustomerFWU.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
-            File.Delete(Path.Combine(Ui.ExeDir, "FW", "dongle.bin"));
+            string image = Ui.Unpacked().dongle_temp_fw_path;
+            File.Delete(image);
 
-            using (Ui ui = new Ui(() => main.Invoke(null, new object[] { new string[0] })))
+            // Another instance holds the mutex: Main ends without a window.
+            using (Mutex other = new Mutex(true, "IxtelinAmelia T3V3DeviceUpdater"))
+            {
+                Assert.True(new Ui(() => Main.Invoke(null, new object[] { new string[0] })).Ended());
+                other.ReleaseMutex();
+                // That instance's process would end here, and its handle with it.
+                ((Mutex)Main.DeclaringType.GetField("deviceMutex", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Dispose();
+            }
+
+            using (Ui ui = new Ui(() => Main.Invoke(null, new object[] { new string[] { "-silent" } })))
             {
                 Form_Main form = Ui.Open<Form_Main>();
                 Assert.Equal("AMELIA T3V3 FIRMWARE UPDATER", Ui.Text(form, "labelHeader"));
-                Assert.Equal(new byte[] { 1, 2, 0 }, Ui.WaitFor(() => File.ReadAllBytes(Path.Combine(Ui.ExeDir, "FW", "dongle.bin"))).AnyTake(3));
+                Assert.Equal(new byte[] { 1, 2, 0, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15 }, Ui.WaitFor(() => File.ReadAllBytes(image).Length == 16 ? File.ReadAllBytes(image) : null));
                 Assert.Equal("1.1.0", Common.Info.chargingcase_target_version);
+                Assert.False(Common.fordummy);
                 Ui.Click(form, "buttonCancel");
                 Assert.True(ui.Ended());
             }
         }
-    }
 
-    static class Bytes
-    {
-        public static byte[] AnyTake(this byte[] b, int n) { byte[] r = new byte[n]; Array.Copy(b, r, n); return r; }
+        [Fact]
+        public void WithoutCFUResourcesAnErrorBoxComesThenTheWindowWithTheDefaults()
+        {
+            string resfile = Info.resfile;
+            Info.resfile = Path.Combine(Ui.ExeDir, "missing.resources");
+            Ui.Device("present=0");
+            try
+            {
+                using (Ui ui = new Ui(() => { Common.Info = new Info(); Application.Run(new appContextDevice(new string[0])); }))
+                {
+                    Ui.Answer("OK");
+                    Form_Main form = Ui.Open<Form_Main>();
+                    Assert.Equal(" FIRMWARE UPDATER", Ui.Text(form, "labelHeader"));
+                    Assert.Equal("0A64", Common.Info.dongle_pid);
+                    Assert.Equal("0A66", Common.Info.chargingcase_pid);
+                }
+            }
+            finally
+            {
+                Info.resfile = resfile;
+                Common.Info = null;
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,33 +13,85 @@ using Xunit;
 namespace HammerHeadV3XCustomerFWU.Tests
 {
     /// <summary>
-    /// Runs the program's windows on an STA thread of their own and lets a test read and drive
-    /// them; sets the stand-in device's state.
+    /// Runs the program's windows and lets a test read and drive them; sets the stand-in device's
+    /// state. Every run goes to one STA thread, one run after another, as Mono's Windows Forms
+    /// posts the BackgroundWorker events of a process to the thread that first made a control.
     /// </summary>
     sealed class Ui : IDisposable
     {
         public static readonly string StatePath = Path.Combine(Path.GetTempPath(), "fwu-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id + ".state");
         public static readonly string ExeDir = Path.GetDirectoryName(Application.ExecutablePath);
-        readonly Thread thread;
+        static readonly BlockingCollection<Action> runs = new BlockingCollection<Action>();
+        readonly ManualResetEventSlim ended = new ManualResetEventSlim();
 
         static Ui()
         {
             Environment.SetEnvironmentVariable("FWU_DEVICE_STATE", StatePath);
-        }
-
-        public Ui(ThreadStart run)
-        {
-            thread = new Thread(run);
+            Thread thread = new Thread(() => { foreach (Action run in runs.GetConsumingEnumerable()) { run(); } });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
         }
 
+        public Ui(Action run)
+        {
+            runs.Add(() =>
+            {
+                try { run(); } catch (Exception) { }
+                ended.Set();
+            });
+        }
+
+        /// <summary>Runs f on the UI thread and waits for its result.</summary>
+        public static T Run<T>(Func<T> f)
+        {
+            T result = default(T);
+            using (Ui ui = new Ui(() => { result = f(); }))
+            {
+                Assert.True(ui.Ended());
+            }
+            return result;
+        }
+
         /// <summary>Starts the pages as Program.Main does, after Info has been read.</summary>
         public static Ui StartApp()
         {
-            Common.Info = new Info();
+            Unpacked();
             return new Ui(() => Application.Run(new appContextDevice(new string[0])));
+        }
+
+        /// <summary>
+        /// Common.Info as Program.Main makes it, its images unpacked: one unpack at a time, as in
+        /// the program, since a second one would meet the first one's open files.
+        /// </summary>
+        public static Info Unpacked()
+        {
+            if (Common.Info == null || Common.Info.product_name == "" || !File.Exists(Common.Info.dongle_temp_fw_path))
+            {
+                foreach (string image in Directory.GetFiles(Path.Combine(ExeDir, "FW")))
+                {
+                    File.Delete(image);
+                }
+                Common.Info = new Info();
+            }
+            WaitFor(() => File.Exists(Common.Info.chargingcase_temp_fw_path) && new FileInfo(Common.Info.chargingcase_temp_fw_path).Length == 16);
+            return Common.Info;
+        }
+
+        public static int Logged(string text)
+        {
+            using (StreamReader log = new StreamReader(new FileStream(Path.Combine(ExeDir, "FWUpdater.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return log.ReadToEnd().Split('\n').Count(l => l.Contains(text));
+            }
+        }
+
+        /// <summary>Unplugs the unit and waits until the window has been told.</summary>
+        public static void Unplug()
+        {
+            int removals = Logged("Connection:False");
+            Device("present=0");
+            WaitFor(() => Logged("Connection:False") > removals);
         }
 
         /// <summary>The stand-in device: the given key=value lines over a plugged-in, connected unit.</summary>
@@ -103,6 +156,12 @@ namespace HammerHeadV3XCustomerFWU.Tests
             return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
         }
 
+        /// <summary>Raises a control's event as Windows Forms does, through its On... method.</summary>
+        public static void Raise(Control c, string onEvent, EventArgs e)
+        {
+            On(c, () => { typeof(Control).GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e }); });
+        }
+
         public static object Field(object target, string field)
         {
             return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -122,16 +181,27 @@ namespace HammerHeadV3XCustomerFWU.Tests
 
         public bool Ended(int timeoutMs = 20000)
         {
-            return thread.Join(timeoutMs);
+            return ended.Wait(timeoutMs);
         }
 
+        /// <summary>
+        /// Unplugs the unit and lets Form_Main's workers run out before it closes, so that none of
+        /// them reaches the next test's device.
+        /// </summary>
         public void Dispose()
         {
+            Device("present=0");
+            foreach (Form_Main f in Application.OpenForms.Cast<Form>().ToArray().OfType<Form_Main>())
+            {
+                SetField(f, "is_checking_earbuds_connection", false);
+                FieldInfo[] workers = typeof(Form_Main).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(w => w.FieldType == typeof(System.ComponentModel.BackgroundWorker)).ToArray();
+                try { WaitFor(() => On(f, () => !workers.Any(w => ((System.ComponentModel.BackgroundWorker)w.GetValue(f)).IsBusy)), 40000); } catch (Exception) { }
+            }
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
                 try { f.Invoke(new Action(f.Close)); } catch (Exception) { }
             }
-            thread.Join(20000);
+            ended.Wait(20000);
         }
     }
 }
