@@ -80,6 +80,10 @@ namespace HammerHeadV3XCustomerFWU.Tests
 
         public static int Logged(string text)
         {
+            if (!File.Exists(Path.Combine(ExeDir, "FWUpdater.log")))
+            {
+                return 0;
+            }
             using (StreamReader log = new StreamReader(new FileStream(Path.Combine(ExeDir, "FWUpdater.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 return log.ReadToEnd().Split('\n').Count(l => l.Contains(text));
