@@ -102,8 +102,16 @@ namespace HammerHeadV3XCustomerFWU.Tests
         public static void Device(params string[] lines)
         {
             string all = "present=1\nmode=dongle\ndongle=1.2.0\nleft=1.3.0\nright=1.3.0\ncase=1.1.0\nearbuds=3\nflash_ms=5\nbt=1\nbton=1\nble=1\n" + string.Join("\n", lines) + "\n";
+            // Renamed into place, so the stand-ins never read half a file.
             File.WriteAllText(StatePath + ".new", all);
-            File.Copy(StatePath + ".new", StatePath, true);
+            if (File.Exists(StatePath))
+            {
+                File.Replace(StatePath + ".new", StatePath, null);
+            }
+            else
+            {
+                File.Move(StatePath + ".new", StatePath);
+            }
         }
 
         public static string State(string key)
