@@ -27,6 +27,18 @@ typedef unsigned char broadcast_t[NAME_OFFSET + 2 * NAME_CHARS];
 static broadcast_t *broadcasts;
 static int next_broadcast;
 
+/* Asks for the mapping at one low address after another until the kernel puts it wholly below
+ * 2 GB; a hint that it moves higher is given back and the next one tried. */
+static void *map_low(size_t size)
+{
+    for (uintptr_t hint = 0x10000000; hint < 0x80000000u; hint += 0x10000000) {
+        void *p = mmap((void *)hint, size, PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS, -1, 0);
+        if (p != MAP_FAILED && (uintptr_t)p + size <= 0x80000000u) return p;
+        if (p != MAP_FAILED) munmap(p, size);
+    }
+    return MAP_FAILED;
+}
+
 static int ignore_errors(Display *display, XErrorEvent *error) { (void)display; (void)error; return 0; }
 
 static void post(Display *display, Atom atom, long event, int pid)
@@ -59,7 +71,7 @@ static void *watch(void *arg)
     device_t d;
     (void)arg;
     Display *display = XOpenDisplay(NULL);
-    broadcasts = mmap(NULL, RING * sizeof(broadcast_t), PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_32BIT, -1, 0);
+    broadcasts = map_low(RING * sizeof(broadcast_t));
     if (!display || broadcasts == MAP_FAILED) return NULL;
     XSetErrorHandler(ignore_errors);
     Atom atom = XInternAtom(display, "_SWF_PostMessageAtom", False);
