@@ -132,9 +132,15 @@ namespace HammerHeadV3XCustomerFWU.Tests
             }
         }
 
+        /// <summary>
+        /// The shown form of that type, once Invoke from here goes to its thread and what that
+        /// thread had queued, its Load among it, has run.
+        /// </summary>
         public static T Open<T>() where T : Form
         {
-            return WaitFor(() => Application.OpenForms.Cast<Form>().ToArray().OfType<T>().FirstOrDefault(f => f.IsHandleCreated && f.Visible));
+            T form = WaitFor(() => Application.OpenForms.Cast<Form>().ToArray().OfType<T>().FirstOrDefault(f => f.IsHandleCreated && f.Visible && f.InvokeRequired));
+            On(form, () => { });
+            return form;
         }
 
         /// <summary>Runs on the form's thread, after what it has queued so far.</summary>
