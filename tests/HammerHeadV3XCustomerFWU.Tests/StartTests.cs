@@ -17,8 +17,10 @@ namespace HammerHeadV3XCustomerFWU.Tests
         public void MainReadsCFUResourcesUnpacksTheImagesAndShowsTheUpdaterOnce()
         {
             Ui.Device("present=0");
-            string image = Ui.Unpacked().dongle_temp_fw_path;
+            Info info = Ui.Unpacked();
+            string image = info.dongle_temp_fw_path;
             File.Delete(image);
+            File.Delete(info.chargingcase_temp_fw_path);
 
             // Another instance holds the mutex: Main ends without a window.
             using (Mutex other = new Mutex(true, "IxtelinAmelia T3V3DeviceUpdater"))
@@ -28,12 +30,17 @@ namespace HammerHeadV3XCustomerFWU.Tests
                 // That instance's process would end here, and its handle with it.
                 ((Mutex)Main.DeclaringType.GetField("deviceMutex", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Dispose();
             }
+            // That Main unpacked too: one unpack at a time, as in Ui.Unpacked.
+            Ui.UnpackEnded();
+            File.Delete(image);
+            File.Delete(info.chargingcase_temp_fw_path);
 
             using (Ui ui = new Ui(() => Main.Invoke(null, new object[] { new string[] { "-silent" } })))
             {
                 Form_Main form = Ui.Open<Form_Main>();
                 Assert.Equal("AMELIA T3V3 FIRMWARE UPDATER", Ui.Text(form, "labelHeader"));
-                Assert.Equal(new byte[] { 1, 2, 0, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15 }, Ui.WaitFor(() => File.ReadAllBytes(image).Length == 16 ? File.ReadAllBytes(image) : null));
+                Ui.UnpackEnded();
+                Assert.Equal(new byte[] { 1, 2, 0, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15 }, File.ReadAllBytes(image));
                 Assert.Equal("1.1.0", Common.Info.chargingcase_target_version);
                 Assert.False(Common.fordummy);
                 Ui.Click(form, "buttonCancel");

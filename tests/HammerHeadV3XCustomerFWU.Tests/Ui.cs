@@ -74,8 +74,17 @@ namespace HammerHeadV3XCustomerFWU.Tests
                 }
                 Common.Info = new Info();
             }
-            WaitFor(() => File.Exists(Common.Info.chargingcase_temp_fw_path) && new FileInfo(Common.Info.chargingcase_temp_fw_path).Length == 16);
+            UnpackEnded();
             return Common.Info;
+        }
+
+        /// <summary>
+        /// Waits until Common.Info's unpack thread has closed the case image, the last it writes;
+        /// the image must have been deleted before that thread started.
+        /// </summary>
+        public static void UnpackEnded()
+        {
+            WaitFor(() => { using (FileStream image = new FileStream(Common.Info.chargingcase_temp_fw_path, FileMode.Open, FileAccess.Read, FileShare.None)) { return image.Length == 16; } });
         }
 
         public static int Logged(string text)

@@ -84,8 +84,8 @@ namespace HammerHeadV3XCustomerFWU.Tests
                 Assert.Equal("NEXT", Ready(form));
                 Ui.Click(form, "buttonUpdate");
 
-                Ui.WaitFor(() => Ui.Text(form, "labelPromptMessage") == prompt);
-                Assert.Equal("Case Version: " + chargingCase.Substring(5), Ui.Text(form, "label_dongle_version"));
+                // Read at one time: with nothing to flash, the case is switched back at once and the step redrawn.
+                Assert.Equal("Case Version: " + chargingCase.Substring(5), Ui.WaitFor(() => Ui.On(form, () => Ui.Text(form, "labelPromptMessage") == prompt ? Ui.Text(form, "label_dongle_version") : null)));
                 Assert.Equal(update, Enabled(form, "buttonUpdate"));
                 Assert.Equal(update ? "case" : "dongle", Ui.WaitFor(() => Ui.State("mode") == (update ? "case" : "dongle") ? Ui.State("mode") : null));
             }
