@@ -17,10 +17,8 @@ namespace HammerHeadV3XCustomerFWU.Tests
         public void MainReadsCFUResourcesUnpacksTheImagesAndShowsTheUpdaterOnce()
         {
             Ui.Device("present=0");
-            Info info = Ui.Unpacked();
-            string image = info.dongle_temp_fw_path;
-            File.Delete(image);
-            File.Delete(info.chargingcase_temp_fw_path);
+            string image = Ui.Unpacked().dongle_temp_fw_path;
+            Ui.DeleteImages();
 
             // Another instance holds the mutex: Main ends without a window.
             using (Mutex other = new Mutex(true, "IxtelinAmelia T3V3DeviceUpdater"))
@@ -32,8 +30,7 @@ namespace HammerHeadV3XCustomerFWU.Tests
             }
             // That Main unpacked too: one unpack at a time, as in Ui.Unpacked.
             Ui.UnpackEnded();
-            File.Delete(image);
-            File.Delete(info.chargingcase_temp_fw_path);
+            Ui.DeleteImages();
 
             using (Ui ui = new Ui(() => Main.Invoke(null, new object[] { new string[] { "-silent" } })))
             {

@@ -68,14 +68,20 @@ namespace HammerHeadV3XCustomerFWU.Tests
         {
             if (Common.Info == null || Common.Info.product_name == "" || !File.Exists(Common.Info.dongle_temp_fw_path))
             {
-                foreach (string image in Directory.GetFiles(Path.Combine(ExeDir, "FW")))
-                {
-                    File.Delete(image);
-                }
+                DeleteImages();
                 Common.Info = new Info();
             }
             UnpackEnded();
             return Common.Info;
+        }
+
+        /// <summary>Deletes the unpacked images, so that UnpackEnded waits for the next unpack.</summary>
+        public static void DeleteImages()
+        {
+            foreach (string image in Directory.GetFiles(Path.Combine(ExeDir, "FW")))
+            {
+                File.Delete(image);
+            }
         }
 
         /// <summary>
