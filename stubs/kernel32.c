@@ -1,7 +1,7 @@
-/* Stand-in for the kernel32.dll calls CreateFileMapping, MapViewOfFile and CloseHandle: a named
- * mapping is POSIX shared memory named "/<name>.<pid>", so that another library of the same
- * process can open it by its name. Loaded with LD_PRELOAD, since Mono maps kernel32.dll to the
- * process itself. */
+/* Stand-in for the kernel32.dll calls CreateFileMapping, MapViewOfFile, UnmapViewOfFile and
+ * CloseHandle: a named mapping is POSIX shared memory named "/<name>.<pid>", so that another
+ * library of the same process can open it by its name. Loaded with LD_PRELOAD, since Mono maps
+ * kernel32.dll to the process itself. */
 #include <fcntl.h>
 #include <stdlib.h>
 #include <stdio.h>
@@ -13,6 +13,8 @@ typedef struct { int fd; size_t size; } mapping_t;
 
 static char created[8][128];
 static int ncreated;
+/* The views still mapped, with their sizes, for UnmapViewOfFile. */
+static struct { void *p; size_t size; } views[16];
 
 static void unlink_created(void)
 {
@@ -43,8 +45,25 @@ void *MapViewOfFile(void *mapping, unsigned access, unsigned offset_high, unsign
     mapping_t *m = mapping;
     (void)access; (void)offset_high;
     if (!m) return NULL;
-    void *p = mmap(NULL, bytes ? bytes : m->size, PROT_READ | PROT_WRITE, MAP_SHARED, m->fd, offset_low);
-    return p == MAP_FAILED ? NULL : p;
+    size_t size = bytes ? bytes : m->size;
+    void *p = mmap(NULL, size, PROT_READ | PROT_WRITE, MAP_SHARED, m->fd, offset_low);
+    if (p == MAP_FAILED) return NULL;
+    for (int i = 0; i < 16; i++) {
+        if (!views[i].p) { views[i].p = p; views[i].size = size; break; }
+    }
+    return p;
+}
+
+int UnmapViewOfFile(void *view)
+{
+    for (int i = 0; i < 16; i++) {
+        if (view && views[i].p == view) {
+            munmap(view, views[i].size);
+            views[i].p = NULL;
+            return 1;
+        }
+    }
+    return 0;
 }
 
 int CloseHandle(void *mapping)

@@ -1,7 +1,7 @@
-/* Stand-in for user32.dll RegisterDeviceNotification on Mono's X11 windows. A thread watches
- * the stand-in device of device.h; when the unit appears, goes, or shows up under another
- * VID/PID, it posts WM_DEVICECHANGE (DBT_DEVICEREMOVECOMPLETE for what went, then
- * DBT_DEVICEARRIVAL for what came, with a DEV_BROADCAST_DEVICEINTERFACE naming
+/* Stand-in for user32.dll RegisterDeviceNotification and UnregisterDeviceNotification on Mono's
+ * X11 windows. A thread watches the stand-in device of device.h; when the unit appears, goes,
+ * or shows up under another VID/PID, it posts WM_DEVICECHANGE (DBT_DEVICEREMOVECOMPLETE for
+ * what went, then DBT_DEVICEARRIVAL for what came, with a DEV_BROADCAST_DEVICEINTERFACE naming
  * VID_xxxx&PID_xxxx) to every registered window, as Mono's own PostMessage does: an X11
  * ClientMessage of type "_SWF_PostMessageAtom" carrying {hwnd, msg, wParam, lParam}. */
 #include <pthread.h>
@@ -108,4 +108,20 @@ void *RegisterDeviceNotification(void *recipient, void *filter, unsigned flags)
     }
     pthread_mutex_unlock(&lock);
     return recipient;
+}
+
+/* The handle is the window that was registered; it gets no more messages. */
+int UnregisterDeviceNotification(void *handle)
+{
+    int found = 0;
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < nwindows; i++) {
+        if (windows[i] == (Window)(uintptr_t)handle) {
+            windows[i] = windows[--nwindows];
+            found = 1;
+            break;
+        }
+    }
+    pthread_mutex_unlock(&lock);
+    return found;
 }

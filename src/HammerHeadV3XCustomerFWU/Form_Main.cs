@@ -44,6 +44,11 @@ namespace HammerHeadV3XCustomerFWU
         /// </summary>
         int m_nDeviceUpdateStep = 0;
         bool is_in_switching_case_mode = false;
+        /// <summary>
+        /// Set once the case step finds the case current and switches it back to dongle mode; the
+        /// unit's arrivals and removals that follow no longer restart the step.
+        /// </summary>
+        bool is_case_already_updated = false;
 
         /// <summary>
         /// Set by the device event handler when the case goes away. Non-null only inside
@@ -153,9 +158,10 @@ namespace HammerHeadV3XCustomerFWU
                 _caseRebootRemoved?.Set();
             }
 
-            // While flashing or switching modes, arrival and removal events are ignored. This
-            // keeps them from resetting the UI or starting a second check.
-            if (is_dongle_earbuds_updating || is_charging_case_updating || is_in_switching_case_mode)
+            // While flashing or switching modes, or once the case is found current, arrival and
+            // removal events are ignored. This keeps them from resetting the UI or starting a
+            // second check.
+            if (is_dongle_earbuds_updating || is_charging_case_updating || is_in_switching_case_mode || is_case_already_updated)
             {
                 return;
             }
@@ -401,6 +407,7 @@ namespace HammerHeadV3XCustomerFWU
                             // Nothing to flash, so the case is switched back to dongle mode right
                             // away.
                             OnUpdateLabelText(labelPromptMessage, HammerHeadV3XCustomerFWU.Localization.ResourceStr.noupdaterequiredex, 0);
+                            is_case_already_updated = true;
                             LeaveCaseMode();
                         }
                     }));
@@ -451,7 +458,11 @@ namespace HammerHeadV3XCustomerFWU
 
         private void Form_Main_FormClosing(object sender, FormClosingEventArgs e)
         {
-
+            devListener.Stop();
+            ActionsCommandLib.UnmapViewOfFile(m_pMem);
+            ActionsCommandLib.CloseHandle(m_hMem);
+            ActionsCommandLib.UnmapViewOfFile(m_pDataMem);
+            ActionsCommandLib.CloseHandle(m_hDataMem);
         }
 
         /// <summary>
@@ -817,7 +828,7 @@ namespace HammerHeadV3XCustomerFWU
                     }
 
                     dev_version = string.Format("{0:D}.{1:D}.{2:D}", version[0], version[1], version[2]);
-                    labelStep1.ForeColor = MelriZa.Common.lightgray;
+                    this.BeginInvoke(new Action(() => { labelStep1.ForeColor = MelriZa.Common.lightgray; }));
                     OnUpdateLabelText(label_dongle_version, HammerHeadV3XCustomerFWU.Localization.ResourceStr.chargecaseversion + " " + dev_version, 0);
 
                     if (OnCompareVersion(dev_version, Info.dongle_target_version))
@@ -1341,12 +1352,15 @@ namespace HammerHeadV3XCustomerFWU
 
                 return;
             }
+
+            RzCPLib.closeDevice(hDev);
         }
 
         /// <summary>
         /// Sends the switch to case upgrade mode for up to 11 rounds. From the third round on, a
         /// case that already opens skips straight to reading its version. is_in_switching_case_mode
-        /// keeps device events from resetting the UI during the switch.
+        /// keeps device events from resetting the UI during the switch; when every round fails, it
+        /// is cleared and the retry box shows.
         /// </summary>
         private void backgroundWorker_case_switch_mode_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -1358,6 +1372,8 @@ namespace HammerHeadV3XCustomerFWU
                 {
                     Common._logger.Error("Exceeded maximum attempts to switch charging case mode.");
                     e.Result = false;
+                    is_in_switching_case_mode = false;
+                    this.BeginInvoke(new Action(OnUpdatingException));
                     return;
                 }
 

@@ -189,6 +189,9 @@ namespace MelriZa
         public static extern IntPtr MapViewOfFile(IntPtr hFileMappingObject, FileMapAccess dwDesiredAccess,
             uint dwFileOffsetHigh, uint dwFileOffsetLow, uint dwNumberOfBytesToMap);
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        public static extern bool UnmapViewOfFile(IntPtr lpBaseAddress);
+
         /// <summary>
         /// Progress value passed from ChargingCaseUpdateLib.dll to the callback registered with
         /// SetUpgradeProgressCallback.

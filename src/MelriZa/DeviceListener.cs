@@ -8,8 +8,8 @@ namespace MelriZa
 {
     /// <summary>
     /// Turns WM_DEVICECHANGE arrivals and removals of HID device interfaces into RaiseDeviceEvent
-    /// for the devices added with AddDevice. Start registers the window for the notifications;
-    /// the window passes every message to Process.
+    /// for the devices added with AddDevice. Start registers the window for the notifications and
+    /// Stop ends them; the window passes every message to Process.
     /// </summary>
     public class DeviceListener
     {
@@ -37,9 +37,14 @@ namespace MelriZa
         [DllImport("user32.dll", SetLastError = true)]
         private static extern IntPtr RegisterDeviceNotification(IntPtr hRecipient, ref DEV_BROADCAST_DEVICEINTERFACE NotificationFilter, int Flags);
 
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool UnregisterDeviceNotification(IntPtr Handle);
+
         public event EventHandler<DeviceListenerEvent> RaiseDeviceEvent;
 
         private List<VidPid> devices = new List<VidPid>();
+
+        private IntPtr notification = IntPtr.Zero;
 
         public void AddDevice(VidPid device)
         {
@@ -52,9 +57,22 @@ namespace MelriZa
             filter.dbcc_size = Marshal.SizeOf(filter);
             filter.dbcc_devicetype = DBT_DEVTYP_DEVICEINTERFACE;
             filter.dbcc_classguid = GUID_DEVINTERFACE_HID;
-            if (RegisterDeviceNotification(hwnd, ref filter, DEVICE_NOTIFY_WINDOW_HANDLE) == IntPtr.Zero)
+            notification = RegisterDeviceNotification(hwnd, ref filter, DEVICE_NOTIFY_WINDOW_HANDLE);
+            if (notification == IntPtr.Zero)
             {
                 Common._logger.Error("RegisterDeviceNotification failed: " + Marshal.GetLastWin32Error().ToString());
+            }
+        }
+
+        /// <summary>
+        /// Ends the notifications that Start registered.
+        /// </summary>
+        public void Stop()
+        {
+            if (notification != IntPtr.Zero)
+            {
+                UnregisterDeviceNotification(notification);
+                notification = IntPtr.Zero;
             }
         }
 

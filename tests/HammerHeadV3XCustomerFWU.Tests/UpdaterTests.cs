@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -46,30 +47,48 @@ namespace HammerHeadV3XCustomerFWU.Tests
             }
         }
 
+        /// <summary>
+        /// The last row runs with Windows Forms' cross-thread checks on, as under a debugger: a
+        /// worker that touches a control off the form's thread fails there, and the program writes
+        /// the failure to the console.
+        /// </summary>
         [Theory]
-        [InlineData("dongle=1.0.0", "left=1.0.0", "right=1.1.0")]
-        [InlineData("dongle=1.2.0", "left=1.3.0", "right=1.0.0")]
-        [InlineData("dongle=1.0.0", "left=1.3.0", "right=1.3.0")]
-        public void UpdateFlashesTheEarbudsAndDongleThenStartsTheCaseStep(string dongle, string left, string right)
+        [InlineData("dongle=1.0.0", "left=1.0.0", "right=1.1.0", false)]
+        [InlineData("dongle=1.2.0", "left=1.3.0", "right=1.0.0", false)]
+        [InlineData("dongle=1.0.0", "left=1.3.0", "right=1.3.0", true)]
+        public void UpdateFlashesTheEarbudsAndDongleThenStartsTheCaseStep(string dongle, string left, string right, bool checkThreads)
         {
             Ui.Device(dongle, left, right, "case=1.0.0");
-            using (Ui ui = Ui.StartApp())
+            TextWriter console = Console.Out;
+            StringWriter written = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(written));
+            Control.CheckForIllegalCrossThreadCalls = checkThreads;
+            try
             {
-                Form_Main form = Ui.Open<Form_Main>();
-                Assert.Equal("UPDATE", Ready(form));
-                Ui.Click(form, "buttonUpdate");
-                Assert.False(Enabled(form, "buttonCancel"));
-                Assert.True(Visible(form, "progressBarupdate"));
+                using (Ui ui = Ui.StartApp())
+                {
+                    Form_Main form = Ui.Open<Form_Main>();
+                    Assert.Equal("UPDATE", Ready(form));
+                    Ui.Click(form, "buttonUpdate");
+                    Assert.False(Enabled(form, "buttonCancel"));
+                    Assert.True(Visible(form, "progressBarupdate"));
 
-                // Verified, then the case step reads the case on its own.
-                Ui.WaitFor(() => Ui.Text(form, "label_dongle_version") == "Case Version: 1.0.0");
-                Assert.Equal("UPDATE", Ready(form));
-                Assert.Equal("Latest Version: 1.1.0", Ui.Text(form, "label_dg_target_version"));
-                Assert.Equal("1.2.0", Ui.State("dongle"));
-                Assert.Equal("1.3.0", Ui.State("left"));
-                Assert.Equal("1.3.0", Ui.State("right"));
-                Assert.Equal("case", Ui.State("mode"));
+                    // Verified, then the case step reads the case on its own.
+                    Ui.WaitFor(() => Ui.Text(form, "label_dongle_version") == "Case Version: 1.0.0");
+                    Assert.Equal("UPDATE", Ready(form));
+                    Assert.Equal("Latest Version: 1.1.0", Ui.Text(form, "label_dg_target_version"));
+                    Assert.Equal("1.2.0", Ui.State("dongle"));
+                    Assert.Equal("1.3.0", Ui.State("left"));
+                    Assert.Equal("1.3.0", Ui.State("right"));
+                    Assert.Equal("case", Ui.State("mode"));
+                }
             }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+                Console.SetOut(console);
+            }
+            Assert.DoesNotContain("Cross-thread", written.ToString());
         }
 
         [Theory]
@@ -84,10 +103,49 @@ namespace HammerHeadV3XCustomerFWU.Tests
                 Assert.Equal("NEXT", Ready(form));
                 Ui.Click(form, "buttonUpdate");
 
-                // Read at one time: with nothing to flash, the case is switched back at once and the step redrawn.
+                // Read at one time: with nothing to flash, the case is switched back at once.
                 Assert.Equal("Case Version: " + chargingCase.Substring(5), Ui.WaitFor(() => Ui.On(form, () => Ui.Text(form, "labelPromptMessage") == prompt ? Ui.Text(form, "label_dongle_version") : null)));
                 Assert.Equal(update, Enabled(form, "buttonUpdate"));
                 Assert.Equal(update ? "case" : "dongle", Ui.WaitFor(() => Ui.State("mode") == (update ? "case" : "dongle") ? Ui.State("mode") : null));
+            }
+        }
+
+        [Fact]
+        public void ACurrentCaseIsSwitchedBackOnceAndTheResultStays()
+        {
+            Ui.Device("case=1.1.0");
+            using (Ui ui = Ui.StartApp())
+            {
+                Form_Main form = Ui.Open<Form_Main>();
+                Assert.Equal("NEXT", Ready(form));
+                int arrivals = Ui.Logged("PID-0A64 Connection:True");
+                Ui.Click(form, "buttonUpdate");
+
+                // The first dongle that comes back from case mode, once its handler has run: no
+                // second switch, and the result stays.
+                Ui.WaitFor(() => Ui.Logged("PID-0A64 Connection:True") > arrivals);
+                Assert.False(Ui.On(form, () => ((BackgroundWorker)Ui.Field(form, "backgroundWorker_case_switch_mode")).IsBusy));
+                Assert.Equal("No update required. Your device has the latest firmware.", Ui.Text(form, "labelPromptMessage"));
+                Assert.Equal("dongle", Ui.State("mode"));
+            }
+        }
+
+        [Fact]
+        public void ACaseSwitchThatFailsEveryRoundAsksRetryAndAReplugSwitchesAgain()
+        {
+            Ui.Device("case=1.0.0");
+            using (Ui ui = Ui.StartApp())
+            {
+                Form_Main form = Ui.Open<Form_Main>();
+                Assert.Equal("NEXT", Ready(form));
+                // Unplugged before NEXT, but told to the window only after it.
+                Ui.On(form, () => { Ui.Device("present=0"); Ui.Click(form, "buttonUpdate"); });
+                Ui.Answer("Retry");
+
+                Ui.Device("case=1.0.0");
+                Ui.WaitFor(() => Ui.Text(form, "label_dongle_version") == "Case Version: 1.0.0");
+                Assert.Equal("UPDATE", Ready(form));
+                Assert.Equal("case", Ui.State("mode"));
             }
         }
 
