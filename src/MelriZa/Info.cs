@@ -78,9 +78,10 @@ namespace MelriZa
 
         public Info()
         {
+            ResourceSet RS = null;
             try
             {
-                ResourceSet RS = new ResourceSet(resfile);
+                RS = new ResourceSet(resfile);
                 this.sChCaseVID = RS.GetObject(CHARGINGCASEVID).ToString();
                 this.sChCasePID = RS.GetObject(CHARGINGCASEPID).ToString();
 
@@ -107,24 +108,32 @@ namespace MelriZa
 
                 // Unpacking runs after the constructor returns, so the three files may not exist
                 // yet when the caller reads them. Exceptions thrown inside this lambda are outside
-                // the constructor's try block.
+                // the constructor's try block, so the lambda shows its own error box.
                 Thread th = new Thread(() =>
                 {
-                    // Images are written in the order dongle, earbuds, case; a failure stops the
-                    // later ones from being written.
-                    if (!ParseFWFile(dongle_temp_fw_path, DONGLEFWSIZE, DONGLEFWSECTOR))
+                    try
                     {
-                        throw new Exception("Failed to parse dongle FW file from resources.");
-                    }
+                        // Images are written in the order dongle, earbuds, case; a failure stops
+                        // the later ones from being written.
+                        if (!ParseFWFile(dongle_temp_fw_path, DONGLEFWSIZE, DONGLEFWSECTOR))
+                        {
+                            throw new Exception("Failed to parse dongle FW file from resources.");
+                        }
 
-                    if (!ParseFWFile(earbuds_temp_fw_path, EARBUDSFWSIZE, EARBUDSFWSECTOR))
-                    {
-                        throw new Exception("Failed to parse earbuds FW file from resources.");
-                    }
+                        if (!ParseFWFile(earbuds_temp_fw_path, EARBUDSFWSIZE, EARBUDSFWSECTOR))
+                        {
+                            throw new Exception("Failed to parse earbuds FW file from resources.");
+                        }
 
-                    if (!ParseFWFile(chargingcase_temp_fw_path, CHARGINGCASEFWSIZE, CHARGINGCASEFWSECTOR))
+                        if (!ParseFWFile(chargingcase_temp_fw_path, CHARGINGCASEFWSIZE, CHARGINGCASEFWSECTOR))
+                        {
+                            throw new Exception("Failed to parse charging case FW file from resources.");
+                        }
+                    }
+                    catch (Exception e)
                     {
-                        throw new Exception("Failed to parse charging case FW file from resources.");
+                        System.Console.WriteLine(e.Message);
+                        MessageBox.Show(e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 });
                 
@@ -138,6 +147,10 @@ namespace MelriZa
                 System.Console.WriteLine(e.Message);
                 MessageBox.Show(e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
+            finally
+            {
+                RS?.Close();
+            }
         }
 
         /// <summary>
@@ -148,13 +161,16 @@ namespace MelriZa
         /// </summary>
         public bool ParseFWFile(string fw_path, string file_size, string fw_sector)
         {
+            FileStream stm = null;
+            BinaryWriter bw = null;
+            ResourceSet RS = null;
             try
             {
                 // write to the temporary file
-                FileStream stm = new FileStream(fw_path, FileMode.Create);
-                BinaryWriter bw = new BinaryWriter(stm);
+                stm = new FileStream(fw_path, FileMode.Create);
+                bw = new BinaryWriter(stm);
 
-                ResourceSet RS = new ResourceSet(resfile);
+                RS = new ResourceSet(resfile);
                 long total_fw_size = System.Convert.ToInt64(RS.GetObject(file_size));
                 long total_counter = 0;
 
@@ -169,16 +185,18 @@ namespace MelriZa
                     bw.Write(fw_sector_data);
                 }
 
-                stm.Close();
-                bw.Close();
-                RS.Close();
-
                 return true;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
                 return false;
+            }
+            finally
+            {
+                stm?.Close();
+                bw?.Close();
+                RS?.Close();
             }
 
 

@@ -46,6 +46,30 @@ namespace HammerHeadV3XCustomerFWU.Tests
         }
 
         [Fact]
+        public void AnUnpackThatFailsShowsAnErrorBoxAndTheProgramGoesOn()
+        {
+            Ui.Device("present=0");
+            Ui.Unpacked();
+            string folder = Path.Combine(Ui.ExeDir, "FW");
+            Directory.Move(folder, folder + ".away");
+            try
+            {
+                using (Ui ui = new Ui(() => { Common.Info = new Info(); Application.Run(new appContextDevice(new string[0])); }))
+                {
+                    Ui.Answer("OK");
+                    Form_Main form = Ui.Open<Form_Main>();
+                    Assert.Equal("AMELIA T3V3 FIRMWARE UPDATER", Ui.Text(form, "labelHeader"));
+                    Assert.False(File.Exists(Common.Info.dongle_temp_fw_path));
+                }
+            }
+            finally
+            {
+                Directory.Move(folder + ".away", folder);
+                Common.Info = null;
+            }
+        }
+
+        [Fact]
         public void WithoutCFUResourcesAnErrorBoxComesThenTheWindowWithTheDefaults()
         {
             string resfile = Info.resfile;
