@@ -104,8 +104,6 @@ namespace MelriZa
                     this.sProject = sCName;
                 }
 
-                RS.Close();
-
                 // Unpacking runs after the constructor returns, so the three files may not exist
                 // yet when the caller reads them. Exceptions thrown inside this lambda are outside
                 // the constructor's try block, so the lambda shows its own error box.
