@@ -36,15 +36,15 @@ namespace HammerHeadV3XCustomerFWU
             // Kuromi is checked first, so it wins if both variant checks are true.
             if (MelriZa.Common.Info.IsKuromiVariant())
             {
-                BackgroundImage = (Image)Properties.Resources.Amelia_T3V3_KUROMI;
+                BackgroundImage = Properties.Resources.Amelia_T3V3_KUROMI;
             }
             else if (MelriZa.Common.Info.IsPsVariant())
             {
-                BackgroundImage = (Image)Properties.Resources.Amelia_T3V3_PS_updater_Start;
+                BackgroundImage = Properties.Resources.Amelia_T3V3_PS_updater_Start;
             }
             else
             {
-                BackgroundImage = (Image)Properties.Resources.Amelia_T3V3_updater_Start;
+                BackgroundImage = Properties.Resources.Amelia_T3V3_updater_Start;
             }
             this.labelResult.Text = Localization.ResourceStr.updatesuccessful;
             this.labelResult.ForeColor = MelriZa.Common.greendarktheme;
@@ -52,7 +52,7 @@ namespace HammerHeadV3XCustomerFWU
             this.labelPromptMessage.ForeColor = MelriZa.Common.lightgray;
             this.buttonClose.Enabled = true;
             this.buttonClose.Text = Localization.ResourceStr.close;
-            this.buttonClose.BackgroundImage = (Image)Properties.Resources.button_update_normal;
+            this.buttonClose.BackgroundImage = Properties.Resources.button_update_normal;
             this.buttonClose.ForeColor = MelriZa.Common.btnfontcolor;
             // Dongle version and case version are joined by a hyphen, e.g. "1.02" and "2.10" give
             // "1.02-2.10".
@@ -99,19 +99,19 @@ namespace HammerHeadV3XCustomerFWU
         }
         private void buttonClose_MouseEnter(object sender, EventArgs e)
         {
-            this.buttonClose.BackgroundImage = (Image)Properties.Resources.button_update_hover;
+            this.buttonClose.BackgroundImage = Properties.Resources.button_update_hover;
         }
         private void buttonClose_MouseLeave(object sender, EventArgs e)
         {
-            this.buttonClose.BackgroundImage = (Image)Properties.Resources.button_update_normal;
+            this.buttonClose.BackgroundImage = Properties.Resources.button_update_normal;
         }
         private void pictureBox_Close_MouseEnter(object sender, EventArgs e)
         {
-            this.pictureBox_Close.BackgroundImage = (Image)Properties.Resources.CloseHover;
+            this.pictureBox_Close.BackgroundImage = Properties.Resources.CloseHover;
         }
         private void pictureBox_Close_MouseLeave(object sender, EventArgs e)
         {
-            this.pictureBox_Close.BackgroundImage = (Image)Properties.Resources.Close;
+            this.pictureBox_Close.BackgroundImage = Properties.Resources.Close;
         }
         private void pictureBox_Close_Click(object sender, EventArgs e)
         {
@@ -176,7 +176,7 @@ namespace HammerHeadV3XCustomerFWU
             this.label_case_target_ver.TextAlign = ContentAlignment.MiddleLeft;
             this.buttonClose.AutoSize = true;
             this.buttonClose.BackColor = Color.FromArgb(34, 34, 34);
-            this.buttonClose.BackgroundImage = (Image)Properties.Resources.button_update_normal;
+            this.buttonClose.BackgroundImage = Properties.Resources.button_update_normal;
             this.buttonClose.BackgroundImageLayout = ImageLayout.Stretch;
             this.buttonClose.Cursor = Cursors.Default;
             this.buttonClose.EnabledSet = true;
@@ -198,7 +198,7 @@ namespace HammerHeadV3XCustomerFWU
             this.buttonClose.MouseEnter += new EventHandler(this.buttonClose_MouseEnter);
             this.buttonClose.MouseLeave += new EventHandler(this.buttonClose_MouseLeave);
             this.pictureBox_Close.BackColor = Color.Black;
-            this.pictureBox_Close.BackgroundImage = (Image)Properties.Resources.Close;
+            this.pictureBox_Close.BackgroundImage = Properties.Resources.Close;
             this.pictureBox_Close.BackgroundImageLayout = ImageLayout.Stretch;
             this.pictureBox_Close.Location = new Point(671, 1);
             this.pictureBox_Close.Name = "pictureBox_Close";
@@ -220,7 +220,7 @@ namespace HammerHeadV3XCustomerFWU
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.AutoScaleMode = AutoScaleMode.Font;
             base.BackColor = Color.FromArgb(34, 34, 34);
-            base.BackgroundImage = (Image)Properties.Resources.Amelia_T3V3_updater_Start;
+            base.BackgroundImage = Properties.Resources.Amelia_T3V3_updater_Start;
             base.BackgroundImageLayout = ImageLayout.Stretch;
             base.ClientSize = new Size(720, 600);
             base.Controls.Add(this.label_earbuds_target_version);
