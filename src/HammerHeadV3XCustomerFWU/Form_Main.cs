@@ -679,28 +679,28 @@ namespace HammerHeadV3XCustomerFWU
                     {
                         if (m_bVoicePromptUpdating)
                         {
-                            progress = (m_nEarbudsUpdateCounter - 1) * 33 + 17 + (int)(progress / 6);
+                            progress = (m_nEarbudsUpdateCounter - 1) * 33 + 17 + progress / 6;
                         }
                         else
                         {
-                            progress = (m_nEarbudsUpdateCounter - 1) * 33 + (int)(progress / 6);
+                            progress = (m_nEarbudsUpdateCounter - 1) * 33 + progress / 6;
                         }
                     }
                     else if (m_nDeviceIndex == 0)
                     {
                         // Example: raw 90 gives 67 + 30 = 97.
-                        progress = 67 + (int)(progress / 3);
+                        progress = 67 + progress / 3;
                     }
                 }
                 else if (!is_dongle_required_updated && is_dongle_earbuds_updating && is_earbuds_required_updated && m_nDeviceIndex == 1)
                 {
                     if (m_bVoicePromptUpdating)
                     {
-                        progress = (m_nEarbudsUpdateCounter - 1) * 50 + 25 + (int)(progress / 4);
+                        progress = (m_nEarbudsUpdateCounter - 1) * 50 + 25 + progress / 4;
                     }
                     else
                     {
-                        progress = (m_nEarbudsUpdateCounter - 1) * 50 + (int)(progress / 4);
+                        progress = (m_nEarbudsUpdateCounter - 1) * 50 + progress / 4;
                     }
                 }
 
@@ -1051,7 +1051,6 @@ namespace HammerHeadV3XCustomerFWU
                 // The GCHandle keeps the delegate from being collected while native code may still
                 // call it. OnUpdateProgress runs on the caller's thread and posts to the UI.
                 GCHandle handle = GCHandle.Alloc(progressCallback);
-                IntPtr funcPtr = Marshal.GetFunctionPointerForDelegate(progressCallback);
                 ActionsCommandLib.SetUpgradeProgressCallback(progressCallback);
 
                 CC_ERROR_CODE result = (CC_ERROR_CODE)ActionsCommandLib.StartUpgrade(vid, pid, Info.chargingcase_temp_fw_path);
