@@ -952,8 +952,7 @@ namespace HammerHeadV3XCustomerFWU
         }
 
         /// <summary>
-        /// Opens the dongle through ActionsCommandLib with report id 0x41, the same value as
-        /// CaseModeReportId (65).
+        /// Opens the dongle through ActionsCommandLib with report id CaseModeReportId (0x41).
         /// </summary>
         private bool EnterCaseMode()
         {
@@ -961,7 +960,7 @@ namespace HammerHeadV3XCustomerFWU
             ushort dev_vid = Convert.ToUInt16(Info.dongle_vid, 16);
             ushort dev_pid = Convert.ToUInt16(Info.dongle_pid, 16);
 
-            IntPtr hDev = ActionsCommandLib.OpenCCDeviceEx(dev_vid, dev_pid, 0x41);
+            IntPtr hDev = ActionsCommandLib.OpenCCDeviceEx(dev_vid, dev_pid, CaseModeReportId);
             if (hDev == IntPtr.Zero)
             {
                 Common._logger.Info("EnterCaseMode: failed to open dongle by report id 0x41.");
@@ -1242,15 +1241,14 @@ namespace HammerHeadV3XCustomerFWU
         }
 
         /// <summary>
-        /// Success is judged by the numeric value 0, so this must stay in step with the value of
-        /// CC_ERROR_CODE.SUCCESS. Success goes to the congratulation page; anything else goes to
-        /// the retry box.
+        /// Success is judged by the numeric value of CC_ERROR_CODE.SUCCESS. Success goes to the
+        /// congratulation page; anything else goes to the retry box.
         /// </summary>
         private void backgroundWorker_chargercase_update_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             is_charging_case_updating = false;
 
-            if (Convert.ToInt32(e.Result) == 0)
+            if (Convert.ToInt32(e.Result) == (int)CC_ERROR_CODE.SUCCESS)
             {
                 Common.NextPage = PageIndex.FormCongratulation;
                 Close();
