@@ -1378,10 +1378,10 @@ namespace HammerHeadV3XCustomerFWU
                 {
                     ushort vid = Convert.ToUInt16(Info.chargingcase_vid, 16);
                     ushort pid = Convert.ToUInt16(Info.chargingcase_pid, 16);
-                    IntPtr ret = ActionsCommandLib.OpenCCDevice(vid, pid);
-                    if (ret != IntPtr.Zero)
+                    IntPtr hDev = ActionsCommandLib.OpenCCDevice(vid, pid);
+                    if (hDev != IntPtr.Zero)
                     {
-                        ActionsCommandLib.CloseCCDevice(ret);
+                        ActionsCommandLib.CloseCCDevice(hDev);
                         is_in_switching_case_mode = false;
                         CheckDeviceIsRequiredupdated(true);
                         return;
@@ -1391,11 +1391,11 @@ namespace HammerHeadV3XCustomerFWU
                 ActionsCommandLib.Delay(800);
                 is_in_switching_case_mode = true;
 
-                bool ret0 = EnterCaseUpgradeMode();
+                bool ret = EnterCaseUpgradeMode();
                 System.Console.WriteLine("Switching to charging case upgrade mode, attempt " + attempts.ToString() + "...");
                 Common._logger.Info("Switching to charging case upgrade mode, attempt " + attempts.ToString() + "...");
 
-                if (ret0) break;
+                if (ret) break;
 
                 Thread.Sleep(800);
             }

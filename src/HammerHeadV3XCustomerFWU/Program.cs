@@ -30,11 +30,11 @@ namespace HammerHeadV3XCustomerFWU
             bool createdNew;
             string deviceName = MelriZa.Common.Info.product_name;
             MelriZa.Common._logger.Info("deviceName is " + deviceName);
-            string deviceSKU = $"Ixtelin{deviceName}DeviceUpdater";
+            string mutexName = $"Ixtelin{deviceName}DeviceUpdater";
             // Initially owned. createdNew is false when another process already holds the name,
             // e.g. "IxtelinXDeviceUpdater" for product "X". The static field keeps the mutex
             // referenced.
-            deviceMutex = new Mutex(true, deviceSKU, out createdNew);
+            deviceMutex = new Mutex(true, mutexName, out createdNew);
             return createdNew;
         }
         private static Mutex deviceMutex;

@@ -91,15 +91,15 @@ namespace MelriZa
                     // 10 gives "1.2.10".
                     byte[] version = new byte[5];
 
-                    int bRet = GetDeviceFWversion(vid, pid, version, isDongle);
+                    int nRet = GetDeviceFWversion(vid, pid, version, isDongle);
 
                     
-                    if (bRet == 2) //get fw success
+                    if (nRet == 2) //get fw success
                     {
                         strVer = string.Format("{0:D}.{1:D}.{2:D}", version[0], version[1], version[2]);
                         break;
                     }
-                    else if (bRet == 1) //device busy
+                    else if (nRet == 1) //device busy
                     {
                         Thread.Sleep(100);
                     }
